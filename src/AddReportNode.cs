@@ -30,7 +30,7 @@ namespace Reporting
 			{
 				SubReport subReport = new SubReport();
 				(subReport.DataSource as ObjectDataSource).DataSource = dataSource(sender as ToReport);
-				Subreports.sLandscape.Add(sender as xrReport, subReport, parentBookmark, Text, landscape);
+				Subreports.sLandscape.Add(sender as XtraReport, subReport, parentBookmark, Text, landscape);
 			};
 		}
 	}

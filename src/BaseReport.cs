@@ -12,7 +12,6 @@ using DevExpress.DataAccess.ObjectBinding;
 using System.Drawing.Imaging;
 using EFCore;
 using DevExpress.XtraCharts;
-using DevExpress.Charts.Native;
 
 namespace Reporting {
   public class BaseReport : XtraReport {
