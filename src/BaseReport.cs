@@ -296,8 +296,8 @@ namespace Reporting {
     }
 
     /// <summary>
-    /// The cache is filled only on the first call, so types in aExceptOf on that call are left out
-    /// for good. The same report instances are returned on every call.
+    /// The cache holds every concrete report and is filled on the first call; aExceptOf filters
+    /// each call's result. The same report instances are returned on every call.
     /// </summary>
     public static IEnumerable<BaseReport> GetApplicableReports(Object aObject,
     params Type[] aExceptOf) {
@@ -306,7 +306,7 @@ namespace Reporting {
         knownReports = new List<BaseReport>();
         foreach (Type lType in typeof(BaseReport).Assembly.GetTypes().Where(type => type.IsSubclassOf(typeof(BaseReport)))) {
           // Each concrete subclass in this assembly needs a parameterless constructor.
-          if (!lType.IsAbstract && !aExceptOf.Contains(lType))
+          if (!lType.IsAbstract)
             knownReports.Add(Activator.CreateInstance(lType) as BaseReport);
         }
       }

@@ -60,7 +60,7 @@ namespace Reporting.Subreports
             if (Project.Rig._RigType != null && Project.Rig._RigType.Location == RigLocation.Offshore && Project.Rig.SeaDepth > 0)
                 aData.Add(new StratumExt(Project.Rig._AirGap) { _Bottom = Project.Rig._RKBDepth, RockLink = { Entity = new Rock() { Name = SimulatorModel.Properties.Resources.Water } } });
 
-            var aDepth = 0.0;
+            var aDepth = _HoleDepth;
             foreach (var item in Project.Lithology as List<Stratum>)
             {
                 double aTop = item._Top;
@@ -162,6 +162,7 @@ namespace Reporting.Subreports
                 DataByDepth.Add(item);
                 item.MD = Math.Min(50 * i, aDepth);
                 aSurvey.Depth = item._MD;
+                item._TVD = aSurvey.TVD;
                 item.Inclination = item.GetMeasured(aSurvey.Angle, UnitParameter.Angle);
                 // Temperature stays null below the deepest point of the temperature profile
                 // instead of being extrapolated.
