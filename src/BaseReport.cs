@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using DevExpress.XtraReports.UI;
 using System.Linq;
 using DevExpress.XtraPrinting;
@@ -151,19 +152,21 @@ namespace Reporting {
     }
 
     /// <summary>
-    /// Only the first {Name} pair is replaced, and Name must be a static field of
-    /// SimulatorContext.DomainIds holding a long. For example, "Depth, {X}" becomes "Depth, {0}"
-    /// and is then formatted with the current unit symbol of domain X. Any other braces stay in the
-    /// format string.
+    /// Each {Name} pair whose Name is a static field of SimulatorContext.DomainIds holding a long
+    /// becomes the current unit symbol of that domain. For example, "Depth, {X}" becomes "Depth, m".
+    /// Any other braces stay as they are.
     /// </summary>
     public void SetMeasureUnit (string aText, Action<string> aSetter) {
       if (aText.Contains('{')) {
-        string lReplaceString = aText.Substring(aText.IndexOf('{') + 1, aText.IndexOf('}') - aText.IndexOf('{') - 1);
-        long lDomainId = (long)typeof(SimulatorContext.DomainIds).GetField(lReplaceString).GetValue(null);
-        aText = aText.Replace("{" + lReplaceString + "}", "{0}");
-        // The written text no longer contains the placeholder, so later BeforePrint calls on the
+        foreach (Match lMatch in Regex.Matches(aText, @"\{(\w+)\}")) {
+          string lReplaceString = lMatch.Groups[1].Value;
+          FieldInfo lField = typeof(SimulatorContext.DomainIds).GetField(lReplaceString);
+          if (lField != null)
+            aText = aText.Replace("{" + lReplaceString + "}", Domain.GetCurrentOUMSymbol(null, (long)lField.GetValue(null)));
+        }
+        // The written text no longer contains the placeholders, so later BeforePrint calls on the
         // same control leave it unchanged.
-        aSetter(string.Format(aText, Domain.GetCurrentOUMSymbol(null, lDomainId)));
+        aSetter(aText);
       }
     }
 
@@ -189,7 +192,7 @@ namespace Reporting {
         ColorMatrix lColorMatrix = new ColorMatrix();
         lColorMatrix.Matrix33 = aTransparency / 100.0f;
 
-        ImageAttributes lImageAttributes = new ImageAttributes();
+        using ImageAttributes lImageAttributes = new ImageAttributes();
         lImageAttributes.SetColorMatrix(lColorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
 
         g.DrawImage(aPicture, new Rectangle(0, 0, lBitmap.Width, lBitmap.Height), 0, 0, aPicture.Width, aPicture.Height, GraphicsUnit.Pixel, lImageAttributes);

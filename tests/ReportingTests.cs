@@ -70,6 +70,9 @@ namespace Reporting.Tests {
 			InFeet(() => lReport.CreateDocument());
 			Assert.Equal(new[] { "Drilling report, ft", "Sea water: degC" }, lReport.Pages.Single().Texts);
 			Assert.Equal("Drilling report", lReport.BookmarkNodes.Single().Text);
+			List<string> lSet = new List<string>();
+			lReport.SetMeasureUnit("Pressure, {Pressure} at {Length} {x}", lSet.Add);
+			Assert.Equal(new[] { "Pressure, bar at m {x}" }, lSet);
 		}
 
 		[Fact]
