@@ -16,7 +16,7 @@ namespace Reporting
 		{
 			// Subscribing here ties the node to this report's printing, so every later print of
 			// the report appends another child report.
-			aToReport.AfterPrint += new EventHandler(AfterPrint);
+			aToReport.AfterPrint += AfterPrint;
 			parentBookmark = aParentBookmark;
 			dataSource = aDataSource;
 			landscape = aLandscape;
@@ -31,7 +31,7 @@ namespace Reporting
 				SubReport subReport = new SubReport();
 				(subReport.DataSource as ObjectDataSource).DataSource = dataSource(sender as ToReport);
 				Subreports.sLandscape.Add(sender as XtraReport, subReport, parentBookmark, Text, landscape);
-			};
+			}
 		}
 	}
 }

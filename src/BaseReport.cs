@@ -82,7 +82,7 @@ namespace Reporting {
             BackColor = Color3,
             BorderColor = Color4,
             Padding = new PaddingInfo(0, 10, 0, 0, 100),
-            ForeColor = Color.FromArgb(255, 255, 255),
+            ForeColor = Color.White,
             Font = new Font("Times New Roman", 9.75f, FontStyle.Bold, GraphicsUnit.Point, ((byte)(204))),
             TextAlignment = TextAlignment.MiddleRight
           },
@@ -117,13 +117,13 @@ namespace Reporting {
     }
 
     public void HandleText_BeforePrint(object sender, PrintEventArgs e) {
-      if (sender is XRTableCell) {
-        SetMeasureUnit((sender as XRTableCell).Text, v => (sender as XRTableCell).Text = v);
+      if (sender is XRTableCell lCell) {
+        SetMeasureUnit(lCell.Text, v => lCell.Text = v);
       }
-      if (sender is XRLabel) {
-        SetMeasureUnit((sender as XRLabel).Text, v => (sender as XRLabel).Text = v);
+      if (sender is XRLabel lLabel) {
+        SetMeasureUnit(lLabel.Text, v => lLabel.Text = v);
       }
-      if (sender is XRChart && ((sender as XRChart).Diagram is XYDiagram)) {
+      if (sender is XRChart lChart && lChart.Diagram is XYDiagram lDiagram) {
         Action<Axis> lSetMeasureUnitFunc = aAxis => {
           // Localize runs first so a placeholder coming from the resource text is also replaced.
           // SetMeasureUnit reads the title again, after it has been updated.
@@ -132,20 +132,20 @@ namespace Reporting {
           foreach (Strip lStrip in aAxis.Strips) {
             Localize(lStrip.LegendText, v => lStrip.LegendText = v);
           }
-          foreach (ConstantLine lCS in aAxis.ConstantLines) {
-            Localize(lCS.Title.Text, v => lCS.Title.Text = v);
+          foreach (ConstantLine lConstantLine in aAxis.ConstantLines) {
+            Localize(lConstantLine.Title.Text, v => lConstantLine.Title.Text = v);
           }
 
         };
-        lSetMeasureUnitFunc((((sender as XRChart).Diagram as XYDiagram).AxisX));
-        foreach (Axis c in ((sender as XRChart).Diagram as XYDiagram).SecondaryAxesX) {
-          lSetMeasureUnitFunc(c);
+        lSetMeasureUnitFunc(lDiagram.AxisX);
+        foreach (Axis lAxis in lDiagram.SecondaryAxesX) {
+          lSetMeasureUnitFunc(lAxis);
         }
-        lSetMeasureUnitFunc((((sender as XRChart).Diagram as XYDiagram).AxisY));
-        foreach (Axis c in ((sender as XRChart).Diagram as XYDiagram).SecondaryAxesY) {
-          lSetMeasureUnitFunc(c);
+        lSetMeasureUnitFunc(lDiagram.AxisY);
+        foreach (Axis lAxis in lDiagram.SecondaryAxesY) {
+          lSetMeasureUnitFunc(lAxis);
         }
-        foreach(Series lSeries in (sender as XRChart).Series) {
+        foreach(Series lSeries in lChart.Series) {
           Localize(lSeries.LegendText, v => lSeries.LegendText = v);
         }
       }
@@ -241,14 +241,14 @@ namespace Reporting {
           // Cells are checked after localization, and only cells that then still contain a
           // placeholder are hooked for printing.
           if (lCell.Text.Contains('{')) {
-            ((XRTableCell)lFI.GetValue(this)).BeforePrint += HandleText_BeforePrint;
+            lCell.BeforePrint += HandleText_BeforePrint;
           }
         }
         if (lFI.FieldType.Equals(typeof(XRChart))) {
-          ((XRControl)lFI.GetValue(this)).BeforePrint += new PrintEventHandler(HandleText_BeforePrint);
+          ((XRControl)lFI.GetValue(this)).BeforePrint += HandleText_BeforePrint;
         }
         if (lFI.FieldType.Equals(typeof(XRLabel))) {
-          XRControl lControl = ((XRControl)lFI.GetValue(this));
+          XRControl lControl = (XRControl)lFI.GetValue(this);
           Localize(lControl.Text, v => lControl.Text = v);
           Localize(lControl.Bookmark, v => lControl.Bookmark = v);
           lControl.BeforePrint += HandleText_BeforePrint;
@@ -374,7 +374,7 @@ namespace Reporting {
     }
 
     public static Axis2D GetAxisY(this XRChart aChart, string aName) {
-      return ((aChart.Diagram as XYDiagram) as XYDiagram2D).GetAllAxesY().FirstOrDefault(t => t.Name.Equals(aName));
+      return (aChart.Diagram as XYDiagram).GetAllAxesY().FirstOrDefault(t => t.Name.Equals(aName));
     }
 
     public static Color GetPaletteColor(this XRChart aChart, string aSeries) {
@@ -390,10 +390,7 @@ namespace Reporting {
       SecondaryAxisY lAxis = (aChart.Diagram as XYDiagram).SecondaryAxesY.GetAxisByName(aAxis);
       Series lSeries = aChart.GetSeriesByName(aSeries);
       PaletteEntry[] lEntries = aChart.GetPaletteEntries(aChart.Series.Count);
-      AxisLabel lLabel = lAxis.Label; 
-      Color lColor;      
-      lAxis.Title.TextColor = lColor = lAxis.Color = lEntries[aChart.Series.IndexOf(lSeries)].Color;
-      lLabel.TextColor = lColor;
+      lAxis.Label.TextColor = lAxis.Title.TextColor = lAxis.Color = lEntries[aChart.Series.IndexOf(lSeries)].Color;
     }
 
   }
