@@ -27,7 +27,6 @@ namespace Reporting {
 		/// the tick state as its enabled state.
 		/// </summary>
 		private void CheckBox_Checked(object sender,RoutedEventArgs e) {
-			var lItem = treeView.ItemContainerGenerator.ContainerFromItem((sender as CheckBox).DataContext);
 			// Reaches the owning tree item through the checkbox's content presenter.
 			TreeViewItem item = (VisualTreeHelper.GetParent(sender as CheckBox) as ContentPresenter).TemplatedParent as TreeViewItem;
 

@@ -32,7 +32,6 @@ namespace Reporting.Subreports
         bool IsTotalDepthChanged()
         {
             var aTotalLength = Project.InitialOperationsDepth;
-            var aProcess = Project.DrillingProcess;
             return DataByDepth.LastOrDefault() == null || DataByDepth.LastOrDefault().MD != aTotalLength;
         }
         public BindingList<DepthData> DataByDepth { get; private set; }
@@ -73,7 +72,6 @@ namespace Reporting.Subreports
                 aData.Add(new StratumExt(aTop) { _Bottom = aBot, _Rock = item.Rock });
             }
             visualizer.AddLithology(aData);
-            return;
         }
         /// <summary>
         /// Lithology, well construction, drill string and depth rows are sent to the visualizer in
@@ -106,7 +104,7 @@ namespace Reporting.Subreports
                         var aItem = new WCDetail();
                         WCDetail.Read(aItem, item);
                         aData.Add(aItem);
-                        aItem.Name = anDescriptor.ToDescription((Enum)item.DetailType);
+                        aItem.Name = anDescriptor.ToDescription(item.DetailType);
                     }
                 visualizer.AddDetails(aData);
             }
@@ -152,11 +150,11 @@ namespace Reporting.Subreports
 
             double aDepth = UnitSystem.FromSource(_HoleDepth, UnitParameter.Length);
             // One row every 50 length units in display units, the last one clamped to hole depth.
-            // For a depth of 120, Count is 3 and rows fall at 0, 50, 100 and 120; a depth of 0
+            // For a depth of 120, aCount is 3 and rows fall at 0, 50, 100 and 120; a depth of 0
             // gives a single row at 0.
-            var Count = Math.Ceiling(aDepth / 50);
+            var aCount = Math.Ceiling(aDepth / 50);
             var aSurvey = new Survey();
-            for (int i = 0; i <= Count; i++)
+            for (int i = 0; i <= aCount; i++)
             {
                 var item = new DepthData();
                 DataByDepth.Add(item);
