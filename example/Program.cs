@@ -117,25 +117,25 @@ namespace Reporting.Example {
 		static void Main() {
 			Project lProject = MakeProject();
 			WellReport lReport = new WellReport();
-			Console.WriteLine("1. Styles: " + string.Join(", ", lReport.StyleSheet.Select(t => t.Name)));
-			Console.WriteLine("6. WellReport applies to a project: " + lReport.IsApplicableToObject(lProject) +
+			Console.WriteLine("Styles: " + string.Join(", ", lReport.StyleSheet.Select(t => t.Name)));
+			Console.WriteLine("WellReport applies to a project: " + lReport.IsApplicableToObject(lProject) +
 				"; reports of the library itself that apply: " + BaseReport.GetApplicableReports(lProject).Count());
 			// As ReportViewer.Execute(type, data) does before the preview.
 			((ObjectDataSource)lReport.DataSource).DataSource = lProject;
-			Console.WriteLine("7. Nodes: " + string.Join(", ", lReport.Nodes.Select(t => t.Text)));
+			Console.WriteLine("Nodes: " + string.Join(", ", lReport.Nodes.Select(t => t.Text)));
 			lReport.CreateDocument();
 			for (int i = 0; i < lReport.Pages.Count; i++)
-				Console.WriteLine($"2. Page {i + 1}: " + string.Join(" | ", lReport.Pages[i].Texts));
-			WriteBookmarks(lReport, lReport.BookmarkNodes, "7. Bookmark ");
+				Console.WriteLine($"Page {i + 1}: " + string.Join(" | ", lReport.Pages[i].Texts));
+			WriteBookmarks(lReport, lReport.BookmarkNodes, "Bookmark ");
 			XYDiagram lDiagram = (XYDiagram)lReport.Chart.Diagram;
-			Console.WriteLine("3. Chart: " + string.Join(" | ", lDiagram.AxisX.Title.Text, lDiagram.AxisY.Title.Text,
+			Console.WriteLine("Chart: " + string.Join(" | ", lDiagram.AxisX.Title.Text, lDiagram.AxisY.Title.Text,
 				lDiagram.SecondaryAxesY[0].Title.Text, lDiagram.AxisY.Strips[0].LegendText, lDiagram.AxisY.ConstantLines[0].Title.Text,
 				lReport.Chart.Series[0].LegendText));
-			Console.WriteLine("4. Temperature steps: " + string.Join(" ", lReport.Chart.Series[0].Points.Select(t => $"({t.Argument};{t.Values[0]})")) +
+			Console.WriteLine("Temperature steps: " + string.Join(" ", lReport.Chart.Series[0].Points.Select(t => $"({t.Argument};{t.Values[0]})")) +
 				$", depth axis {lDiagram.AxisY.WholeRange.MinValue} to {lDiagram.AxisY.WholeRange.MaxValue}, pore axis colour {lDiagram.SecondaryAxesY[0].Color.Name}");
 			Bitmap lImage = new Bitmap(1, 1);
 			lImage.SetPixel(0, 0, Color.Red);
-			Console.WriteLine("5. Alpha of a red pixel at 40 %: " + ((Bitmap)BaseReport.SetTransparency(lImage, 40)).GetPixel(0, 0).A);
+			Console.WriteLine("Alpha of a red pixel at 40 %: " + ((Bitmap)BaseReport.SetTransparency(lImage, 40)).GetPixel(0, 0).A);
 
 			SummaryAdapter lAdapter = new SummaryAdapter(new Program()) { Project = lProject, _HoleDepth = 250 };
 			HoleElement.Write(MakeDrillString(), lAdapter.PipeSections, lAdapter._HoleDepth);
@@ -151,12 +151,12 @@ namespace Reporting.Example {
 
 		static void Write(string aTitle, IEnumerable<string> aLines) => Console.WriteLine(aTitle + ":\n   " + string.Join("\n   ", aLines));
 
-		public void AddLithology(List<Stratum> aData) => Write("9. Lithology", aData.Select(t => $"{t.Rock.Name} {t._Top}-{t._Bottom}"));
-		public void AddDetails(List<WCDetail> aData) => Write("9. Details", aData.Select(t => $"{t.Name} {t.TopMD}-{t.Bottom}"));
-		public void AddOpenHole(List<KeyValuePair<double, double>> aData) => Write("9. Open hole (depth: radius)", aData.Select(t => $"{t.Key}: {t.Value}"));
+		public void AddLithology(List<Stratum> aData) => Write("Lithology", aData.Select(t => $"{t.Rock.Name} {t._Top}-{t._Bottom}"));
+		public void AddDetails(List<WCDetail> aData) => Write("Details", aData.Select(t => $"{t.Name} {t.TopMD}-{t.Bottom}"));
+		public void AddOpenHole(List<KeyValuePair<double, double>> aData) => Write("Open hole (depth: radius)", aData.Select(t => $"{t.Key}: {t.Value}"));
 		public void AddPipeSections(BindingList<HoleElement> aData) =>
-			Write("10. Drill string (depth: OD x ID)", aData.Select(t => $"{t.Depth}: {t.OD} x {t.ID} {t.Name_P}{t.Name_N}"));
+			Write("Drill string (depth: OD x ID)", aData.Select(t => $"{t.Depth}: {t.OD} x {t.ID} {t.Name_P}{t.Name_N}"));
 		public void AddDataByDepth(BindingList<DepthData> aData) =>
-			Write("9. By depth", aData.Select(t => $"MD {t.MD}: inclination {t.Inclination}, temperature {t.Temperature}, mud {t.MudWeight}, pore {t.PoreEqDensity}, fracture {t.FractureEqDensity}"));
+			Write("By depth", aData.Select(t => $"MD {t.MD}: inclination {t.Inclination}, temperature {t.Temperature}, mud {t.MudWeight}, pore {t.PoreEqDensity}, fracture {t.FractureEqDensity}"));
 	}
 }
